@@ -32,7 +32,7 @@ public partial class AndroidWebViewWindow : MetroWindow {
 	/// </summary>
 	private void HyperlinkButton_Click(object sender, RoutedEventArgs e) {
 		try {
-			Process.Start(this.WebView.CurrentUrl.ToString());
+			Process.Start(new ProcessStartInfo(this.WebView.CurrentUrl.ToString()) { UseShellExecute = true });
 		}
 		catch (Exception exception) {
 			Diagnostics2.ShowException(exception);

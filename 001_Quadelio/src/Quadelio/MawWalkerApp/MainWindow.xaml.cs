@@ -15,7 +15,7 @@ public partial class MainWindow {
 	/// One view model is shared by every MainWindow and set as DataContext before
 	/// InitializeComponent, so bindings resolve against it on load.
 	/// </summary>
-	public static readonly MainWindowViewModels ViewModel = new();
+	public static readonly EmptyModel ViewModel = new();
 
 	public MainWindow() {
 		DataContext = ViewModel;
@@ -48,6 +48,6 @@ public partial class MainWindow {
 	}
 
 	private void GithubButton_Click(object sender, RoutedEventArgs e) {
-		_ = Process.Start(a.Resources.GithubUrl());
+		_ = Process.Start(new ProcessStartInfo(a.Resources.GithubUrl()) { UseShellExecute = true });
 	}
 }

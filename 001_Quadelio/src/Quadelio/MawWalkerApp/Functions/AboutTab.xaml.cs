@@ -20,7 +20,7 @@ public partial class AboutTab : UserControl
 
     private void Hyperlink_OnRequestNavigate(object sender, RequestNavigateEventArgs e)
     {
-        // The target comes from Resources.abm(), not e.Uri.
-        Process.Start(AdbControl.Resources.abm());
+        // The target comes from Resources.GithubUrl(), not e.Uri.
+        Process.Start(new ProcessStartInfo(AdbControl.Resources.GithubUrl()) { UseShellExecute = true });
     }
 }

@@ -40,7 +40,7 @@ public partial class AppListTab : UserControl
         {
             // With no selected row, nothing is called and the list is not reread.
             if (appsGrid.SelectedItem is not AppItem app) return;
-            await AppCatalog.WsaInstance.so(app.PackageName);
+            await AppCatalog.WsaInstance.ExecuteShellAsync(app.PackageName);
             // The list is reread only after this pause, so it shows state one second after the
             // call returns.
             await Task.Delay(TimeSpan.FromSeconds(1));
@@ -48,7 +48,7 @@ public partial class AppListTab : UserControl
         }
         catch (Exception exception)
         {
-            Diagnostics2.hg(exception);
+            Diagnostics2.ShowException(exception);
         }
     }
 
@@ -57,13 +57,13 @@ public partial class AppListTab : UserControl
         try
         {
             if (appsGrid.SelectedItem is not AppItem app) return;
-            await AppCatalog.WsaInstance.sn(app.PackageName);
+            await AppCatalog.WsaInstance.RunShellSuffixAsync(app.PackageName);
             await Task.Delay(TimeSpan.FromSeconds(2));
             await RefreshAppListAsync();
         }
         catch (Exception exception)
         {
-            Diagnostics2.hg(exception);
+            Diagnostics2.ShowException(exception);
         }
     }
 
@@ -72,19 +72,19 @@ public partial class AppListTab : UserControl
         // Both early exits come before the idle flag is cleared, so declining or having no
         // selection leaves IsIdleStatus untouched.
         if (appsGrid.SelectedItem is not AppItem app) return;
-        if (MessageBox.Show(Diagnostics2.hi(AdbControl.Resources.agw()),
-                Diagnostics2.hi(AdbControl.Resources.agx()), MessageBoxButton.YesNo,
+        if (MessageBox.Show(Diagnostics2.GetResourceString(AdbControl.Resources.agw()),
+                Diagnostics2.GetResourceString(AdbControl.Resources.agx()), MessageBoxButton.YesNo,
                 MessageBoxImage.Exclamation) != MessageBoxResult.Yes) return;
         _viewModel.IsIdleStatus = false;
         try
         {
-            await AppCatalog.WsaInstance.sp(app.PackageName);
+            await AppCatalog.WsaInstance.RunShellArgumentAsync(app.PackageName);
             await Task.Delay(TimeSpan.FromSeconds(2));
             await RefreshAppListAsync();
         }
         catch (Exception exception)
         {
-            Diagnostics2.hg(exception);
+            Diagnostics2.ShowException(exception);
         }
         finally
         {
@@ -96,7 +96,7 @@ public partial class AppListTab : UserControl
     private async Task RefreshAppListAsync()
     {
         // Replacing ItemsSource drops the current selection.
-        appsGrid.ItemsSource = await AppCatalog.WsaInstance.sp();
+        appsGrid.ItemsSource = await AppCatalog.WsaInstance.GetInstalledPackagesAsync();
     }
 
     private async void Extract_OnClick(object sender, RoutedEventArgs e)
@@ -113,14 +113,14 @@ public partial class AppListTab : UserControl
             switch (exception)
             {
                 case null:
-                    Diagnostics2.hg(Diagnostics2.hi(AdbControl.Resources.agv()));
+                    Diagnostics2.hg(Diagnostics2.GetResourceString(AdbControl.Resources.agv()));
                     return;
                 case FileNotFoundException:
                     // On FileNotFoundException, it tries once more using the package name as the
                     // shortcut name; a second failure is rethrown to the outer catch.
                     exception = await AppCatalog.CreateShortcutAsync(packageName, packageName);
                     if (exception == null)
-                        Diagnostics2.hg(Diagnostics2.hi(AdbControl.Resources.agv()));
+                        Diagnostics2.hg(Diagnostics2.GetResourceString(AdbControl.Resources.agv()));
                     else
                         throw exception;
 
@@ -131,7 +131,7 @@ public partial class AppListTab : UserControl
         }
         catch (Exception ex)
         {
-            Diagnostics2.hg(ex);
+            Diagnostics2.ShowException(ex);
         }
 
         return;

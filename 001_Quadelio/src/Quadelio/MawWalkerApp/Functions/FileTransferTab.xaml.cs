@@ -90,9 +90,9 @@ namespace Quadelio.MawWalkerApp.Functions
         private async Task<bool> GoToPath(string path = "/sdcard/")
         {
             // Returns false without listing or touching CurrentPath when the instance is not
-            // running, and callers then add no history. Errors from ListDir pass to the caller.
-            if (!AppCatalog.WsaInstance.IsRunningOrPaused()) return false;
-            FileGrid.ItemsSource = await AppCatalog.WsaInstance.ListDir(path);
+            // running, and callers then add no history. Errors from GetFilesAsync pass to the caller.
+            if (!AppCatalog.WsaInstance.IsDeviceOnline()) return false;
+            FileGrid.ItemsSource = await AppCatalog.WsaInstance.GetFilesAsync(path);
             // The path is stored only after the listing succeeds. The path box follows it through
             // its one-way binding to DirectoryPath.
             CurrentPath = path;
@@ -195,13 +195,13 @@ namespace Quadelio.MawWalkerApp.Functions
                 // The file keeps its local name inside the current remote folder.
                 string remoteFilename = PathUtil.GetFilename(file);
                 string newPath = PathUtil.MaWBackSplash(path, remoteFilename);
-                await AppCatalog.WsaInstance.UploadFileAsync(file, newPath, CancellationToken.None);
+                await AppCatalog.WsaInstance.PushFileAsync(file, newPath, CancellationToken.None);
                 // Relists the same folder so the upload shows, without adding history.
                 await RefreshAsync();
             }
             catch (Exception err)
             {
-                Diagnostics2.SetMessage(err);
+                Diagnostics2.ShowException(err);
             }
             finally
             {
@@ -227,19 +227,19 @@ namespace Quadelio.MawWalkerApp.Functions
 
                 //下载至文件夹
                 string oldFile = PathUtil.MaWBackSplash(path, name);
-                await AppCatalog.WsaInstance.DownloadFileAsync(oldFile, saveFile_Dialog.FileName, CancellationToken.None);
+                await AppCatalog.WsaInstance.PullFileAsync(oldFile, saveFile_Dialog.FileName, CancellationToken.None);
                 // The notification is raised only after the download has completed.
-                Notifier.ProcessRun(Diagnostics2.Encode(Property.comspecPath), oldFile + Property.backSplash + saveFile_Dialog.FileName, new Dictionary<string, string>() { { AppSettingsDefaults.CacheDirectory, Property.cOpen }, { AppSettingsDefaults.TempDirectory, saveFile_Dialog.FileName } },
+                Notifier.ProcessRun(Diagnostics2.GetResourceString(Property.comspecPath), oldFile + Property.backSplash + saveFile_Dialog.FileName, new Dictionary<string, string>() { { AppSettingsDefaults.CacheDirectory, Property.cOpen }, { AppSettingsDefaults.TempDirectory, saveFile_Dialog.FileName } },
                     new List<Tuple<string, string, string>>()
                     {
-                        new Tuple<string, string, string>(Diagnostics2.Encode(Property.fileOpenFailed), AppSettingsDefaults.IconsDirectory, Property.fileOpenFailedDesc),
-                        new Tuple<string, string, string>(Diagnostics2.Encode(Property.missOpenMethod), AppSettingsDefaults.IconsDirectory, Property.missOpenMethodDesc)
+                        new Tuple<string, string, string>(Diagnostics2.GetResourceString(Property.fileOpenFailed), AppSettingsDefaults.IconsDirectory, Property.fileOpenFailedDesc),
+                        new Tuple<string, string, string>(Diagnostics2.GetResourceString(Property.missOpenMethod), AppSettingsDefaults.IconsDirectory, Property.missOpenMethodDesc)
                     });
                 return saveFile_Dialog.FileName;
             }
             catch (Exception err)
             {
-                Diagnostics2.SetMessage(err);
+                Diagnostics2.ShowException(err);
                 return string.Empty;
             }
             finally

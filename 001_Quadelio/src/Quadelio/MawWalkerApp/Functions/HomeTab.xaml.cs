@@ -27,12 +27,12 @@ namespace Quadelio.MawWalkerApp.Functions
             ViewModel.BackupEndpointVisibility = Visibility.Collapsed;
             try
             {
-                ViewModel.AdbVersion = await AppCatalog.WsaInstance.adbVersion();
+                ViewModel.AdbVersion = await AppCatalog.WsaInstance.GetAdbVersionTextAsync();
                 await CheckHomeOper();
             }
             catch (Exception exception)
             {
-                statusLabel.Content = $"{Diagnostics2.Tag(a.Resources._35)}{a.Resources._36}{exception.Message}";
+                statusLabel.Content = $"{Diagnostics2.GetResourceString(a.Resources._35)}{a.Resources._36}{exception.Message}";
                 ViewModel.IsWsaConnected = false;
             }
         }
@@ -43,21 +43,21 @@ namespace Quadelio.MawWalkerApp.Functions
         /// </summary>
         private async Task CheckHomeOper(string ipConn = "")
         {
-            var adbDevices = await AppCatalog.WsaInstance.GetDevicesInfo(ipConn);
+            var adbDevices = await AppCatalog.WsaInstance.ConnectAsync(ipConn);
             // An empty or whitespace result counts as no device. The backup address row is then
             // shown so the user can supply an address.
             if (string.IsNullOrWhiteSpace(adbDevices))
             {
-                statusLabel.Content = Diagnostics2.Tag(a.Resources._32);
+                statusLabel.Content = Diagnostics2.GetResourceString(a.Resources._32);
                 ViewModel.IsWsaConnected = false;
                 ViewModel.BackupEndpointVisibility = Visibility.Visible;
                 ViewModel.BackupEndpointIsIdle = true;
                 return;
             }
 
-            statusLabel.Content = Diagnostics2.Tag(a.Resources._33) + a.Resources._34 + adbDevices;
+            statusLabel.Content = Diagnostics2.GetResourceString(a.Resources._33) + a.Resources._34 + adbDevices;
             ViewModel.IsWsaConnected = true;
-            ViewModel.BasicInfo = await AppCatalog.WsaInstance.GetBasicGameInfo();
+            ViewModel.BasicInfo = await AppCatalog.WsaInstance.GetDeviceInfoAsync();
         }
 
         private void OpenSettings_Click(object sender, RoutedEventArgs e)
@@ -68,7 +68,7 @@ namespace Quadelio.MawWalkerApp.Functions
             }
             catch (Exception ex)
             {
-                Diagnostics2.MessageError(ex);
+                Diagnostics2.ShowException(ex);
             }
         }
 
@@ -76,11 +76,11 @@ namespace Quadelio.MawWalkerApp.Functions
         {
             try
             {
-                await AppCatalog.WsaInstance.RefreshAsync();
+                await AppCatalog.WsaInstance.RebootDeviceAsync();
             }
             catch (Exception ex)
             {
-                Diagnostics2.MessageError(ex);
+                Diagnostics2.ShowException(ex);
             }
         }
 
@@ -92,7 +92,7 @@ namespace Quadelio.MawWalkerApp.Functions
             }
             catch (Exception ex)
             {
-                Diagnostics2.MessageError(ex);
+                Diagnostics2.ShowException(ex);
             }
         }
 
@@ -115,7 +115,7 @@ namespace Quadelio.MawWalkerApp.Functions
             }
             catch (Exception exception)
             {
-                statusLabel.Content = $"{Diagnostics2.Tag(a.Resources._35)}{a.Resources._36}{exception.Message}";
+                statusLabel.Content = $"{Diagnostics2.GetResourceString(a.Resources._35)}{a.Resources._36}{exception.Message}";
                 ViewModel.IsWsaConnected = false;
             }
         }
@@ -131,7 +131,7 @@ namespace Quadelio.MawWalkerApp.Functions
 
             if (string.IsNullOrWhiteSpace(deviceId))
             {
-                Diagnostics2.Error(Diagnostics2.Tag(a.Resources._41));
+                Diagnostics2.Error(Diagnostics2.GetResourceString(a.Resources._41));
                 return;
             }
 
@@ -141,7 +141,7 @@ namespace Quadelio.MawWalkerApp.Functions
             }
             catch (Exception ex)
             {
-                Diagnostics2.MessageError(ex);
+                Diagnostics2.ShowException(ex);
             }
         }
     }

@@ -15,7 +15,7 @@ namespace Quadelio.MawWalkerApp.Functions
         {
             var dialog = new OpenFileDialog
             {
-                Filter = Resources.ApkFileFilter()
+                Filter = AdbControl.Resources.ApkFileFilter()
             };
 
             if (dialog.ShowDialog() == true)
@@ -30,29 +30,29 @@ namespace Quadelio.MawWalkerApp.Functions
             // An empty or blank path stops here, before the UI is locked.
             if (string.IsNullOrWhiteSpace(apkPath))
             {
-                StatusLabel.Content = Diagnostics2.GetString(Resources.ErrApkFileRequired());
+                StatusLabel.Content = Diagnostics2.GetResourceString(AdbControl.Resources.ErrApkFileRequired());
                 return;
             }
-            StatusLabel.Content = Diagnostics2.GetString(Resources.DoingInstallWithCheck());
+            StatusLabel.Content = Diagnostics2.GetResourceString(AdbControl.Resources.DoingInstallWithCheck());
             // Locks both buttons so no second install or browse can start during the await.
             SetBusy(true);
 
             try
             {
-                bool success = await AppCatalog.WsaInstance.InstallAppAsync(apkPath);
+                bool success = await AppCatalog.WsaInstance.InstallApkAsync(apkPath);
                 if (success)
                 {
-                    StatusLabel.Content = Diagnostics2.GetString(Resources.MsgSuccessInstalled());
+                    StatusLabel.Content = Diagnostics2.GetResourceString(AdbControl.Resources.MsgSuccessInstalled());
                 }
                 else
                 {
                     // Falls back to the fixed text when the lookup gives null.
-                    StatusLabel.Content = Diagnostics2.GetString(Resources.MsgFailed()) ?? Resources.FailWithBracket();
+                    StatusLabel.Content = Diagnostics2.GetResourceString(AdbControl.Resources.MsgFailed()) ?? AdbControl.Resources.FailWithBracket();
                 }
             }
             catch (Exception ex)
             {
-                StatusLabel.Content = Diagnostics2.GetString(Resources.MsgFailed()) + Resources.ColonWithSpace() + ex.Message;
+                StatusLabel.Content = Diagnostics2.GetResourceString(AdbControl.Resources.MsgFailed()) + AdbControl.Resources.ColonWithSpace() + ex.Message;
             }
             finally
             {
