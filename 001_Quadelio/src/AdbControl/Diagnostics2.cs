@@ -10,7 +10,7 @@ namespace AdbControl;
 /// Messages to the user and the display texts; the texts live in Diagnostics2.resx beside this file.
 /// </summary>
 public static class Diagnostics2 {
-	private static readonly ResourceManager Texts = new ResourceManager(typeof(Diagnostics2));
+	private static readonly ResourceSet Texts = new ResourceSet(typeof(Diagnostics2).Assembly.GetManifestResourceStream(typeof(Diagnostics2).FullName + ".resources"));
 
 	/// <summary>
 	/// The display text for a key, or null for a key that has none.

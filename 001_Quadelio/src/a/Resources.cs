@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Resources;
 
 namespace a
@@ -9,9 +8,9 @@ namespace a
     /// </summary>
     public class Resources
     {
-        private static readonly ResourceManager ResourceManager = new ResourceManager(typeof(Resources));
+        private static readonly ResourceSet Values = new ResourceSet(typeof(Resources).Assembly.GetManifestResourceStream(typeof(Resources).FullName + ".resources"));
 
-        private static string Get(string name) => ResourceManager.GetString(name, CultureInfo.InvariantCulture);
+        private static string Get(string name) => Values.GetString(name);
         public static string abu() => Get(nameof(abu));
         public static string abv() => Get(nameof(abv));
         public static string abw() => Get(nameof(abw));
