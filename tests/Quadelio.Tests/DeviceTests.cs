@@ -83,6 +83,8 @@ public class DeviceTests
         Assert.Contains(await manager.GetFilesAsync(), x => x.Filename == "Download" && x.Type == RunStyle.Dir);
         Assert.DoesNotContain(await manager.GetFilesAsync(), x => x.Filename is "." or "..");
 
+        // A longer file already at the target is replaced, not overwritten in part.
+        await File.WriteAllBytesAsync(local + ".pulled", new byte[400 * 1024]);
         await manager.PullFileAsync("/sdcard/Download/data file.bin", local + ".pulled");
         Assert.Equal(bytes, await File.ReadAllBytesAsync(local + ".pulled"));
     }

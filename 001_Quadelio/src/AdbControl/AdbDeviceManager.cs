@@ -223,7 +223,7 @@ namespace AdbControl
                 await Task.Run(() =>
                 {
                     using (var service = new SyncService(_client, _device))
-                    using (var stream = File.OpenWrite(localPath))
+                    using (var stream = File.Create(localPath))
                     {
                         service.Pull(remotePath, stream, null, cancellationToken);
                     }

@@ -107,7 +107,7 @@ public class AppCatalog {
 			return;
 		}
 
-		await WsaInstance.RunShellSuffixAsync(url);
+		await WsaInstance.RemoveFileAsync(url);
 	}
 
 	private static void OnCatalogLoaded(Task<IDictionary<string, PackageInfo>> task) {
