@@ -15,7 +15,8 @@ namespace AdvancedSharpAdbClient
 
         /// <summary>
         /// Starts the adb server with the executable at path, or with adb from PATH when there is none.
-        /// A server that is already running is left as it is.
+        /// A server that is already running is left as it is, unless restartServerIfNewer asks for a
+        /// restart.
         /// </summary>
         public void StartServer(string adbPath, bool restartServerIfNewer)
         {
