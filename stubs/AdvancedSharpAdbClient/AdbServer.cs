@@ -64,7 +64,7 @@ namespace AdvancedSharpAdbClient
                 throw;
             }
             if (process.ExitCode != 0)
-                throw new AdbException((await error).Trim() + output.ToString().Trim());
+                throw new AdbException(((await error).Trim() + Environment.NewLine + output.ToString().Trim()).Trim());
             return output.ToString();
         }
     }

@@ -121,15 +121,20 @@ namespace AdvancedSharpAdbClient
         /// <summary>Installs the APK; a file stream is installed from its file, other streams from a copy.</summary>
         public void Install(DeviceData device, Stream apk, params string[] arguments)
         {
-            var path = (apk as FileStream)?.Name;
-            if (path == null)
+            var copy = apk is FileStream ? null : Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".apk");
+            try
             {
-                path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".apk");
-                using var copy = File.Create(path);
-                apk.CopyTo(copy);
+                if (copy != null)
+                    using (var file = File.Create(copy))
+                        apk.CopyTo(file);
+                var path = copy ?? ((FileStream)apk).Name;
+                EnsureSuccess(AdbServer.Run(CancellationToken.None, new[] { "-s", device.Serial, "install" }.Concat(arguments).Append(path).ToArray()).GetAwaiter().GetResult());
             }
-            var output = AdbServer.Run(CancellationToken.None, new[] { "-s", device.Serial, "install" }.Concat(arguments).Append(path).ToArray()).GetAwaiter().GetResult();
-            EnsureSuccess(output);
+            finally
+            {
+                if (copy != null)
+                    File.Delete(copy);
+            }
         }
 
         public void UninstallPackage(DeviceData device, string packageName)
