@@ -133,6 +133,13 @@ public class Device
             case "am" when args.Count == 2 && args[0] == "force-stop":
                 _running.Remove(args[1]);
                 return string.Empty;
+            case "am" when args.FirstOrDefault() == "start":
+                var data = args.SkipWhile(x => x != "-d").Skip(1).FirstOrDefault() ?? string.Empty;
+                var handler = _packages.Keys.FirstOrDefault(x => x.Split('.').Last() == data.Split(':')[0]);
+                if (handler == null)
+                    return $"Error: Activity not started, unable to resolve Intent {{ dat={data} }}\n";
+                _running.TryAdd(handler, DateTime.UtcNow);
+                return $"Starting: Intent {{ dat={data} }}\n";
             case "monkey":
                 var launched = args.SkipWhile(x => x != "-p").Skip(1).FirstOrDefault();
                 if (launched == null || !_packages.ContainsKey(launched))

@@ -36,6 +36,12 @@ public class DeviceTests
 
         var info = await manager.GetDeviceInfoAsync();
         Assert.Equal(("13", "5.15.104-windows-subsystem-for-android", 8192L), (info.AndroidVersion, info.KernelVersion, info.TotalMemoryMb));
+
+        // Connect by ID: an app link opens its app on the device (AppCatalog.LaunchAppAsync's adb step).
+        await InstallAsync(manager, "com.test.linked");
+        await manager.OpenUrlAsync("linked://home");
+        Assert.True((await manager.GetInstalledPackagesAsync()).Single(x => x.PackageName == "com.test.linked").IsRunning);
+        await manager.ExecuteShellAsync("com.test.linked");
     }
 
     [Fact]

@@ -112,6 +112,17 @@ namespace AdbControl
         }
 
         /// <summary>
+        ///     Open a link (an app's own scheme) with the app that handles it
+        /// </summary>
+        /// <param name="url"></param>
+        public async Task OpenUrlAsync(string url)
+        {
+            if (!IsDeviceOnline())
+                return;
+            await _client.ExecuteRemoteCommandAsync(Resources.ViewUrlPrefix() + url + Resources.aaq(), _device, null, CancellationToken.None);
+        }
+
+        /// <summary>
         ///     Get System Info
         ///     获取系统信息
         /// </summary>

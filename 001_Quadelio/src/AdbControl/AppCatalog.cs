@@ -107,7 +107,7 @@ public class AppCatalog {
 			return;
 		}
 
-		await WsaInstance.RemoveFileAsync(url);
+		await WsaInstance.OpenUrlAsync(url);
 	}
 
 	private static void OnCatalogLoaded(Task<IDictionary<string, PackageInfo>> task) {

@@ -26,6 +26,7 @@ namespace a
         public static string ahw() => Get(nameof(ahw));
         public static string ahx() => Get(nameof(ahx));
         public static string aaq() => Get(nameof(aaq));
+        public static string ViewUrlPrefix() => Get(nameof(ViewUrlPrefix));
         public static string aht() => Get(nameof(aht));
         public static string ahv() => Get(nameof(ahv));
         public static string ahu() => Get(nameof(ahu));

@@ -37,7 +37,14 @@ namespace Quadelio.MawWalkerApp.Functions
             // recorded in Back history.
             _ = PathTextBox.InputBindings.Add(new KeyBinding(new Microsoft.Xaml.Behaviors.Core.ActionCommand(async () =>
             {
-                _ = await GoToPath(PathTextBox.Text);
+                try
+                {
+                    _ = await GoToPath(PathTextBox.Text);
+                }
+                catch (Exception err)
+                {
+                    Diagnostics2.ShowException(err);
+                }
             }), Key.Return, ModifierKeys.None));
         }
 
@@ -81,7 +88,14 @@ namespace Quadelio.MawWalkerApp.Functions
         {
             string newPath = PathUtil.MaWBackSplash(path, name);
             string _pathBuffer2 = CurrentPath;
-            if (await GoToPath(newPath)) AddToPathBuffer(_pathBuffer2);
+            try
+            {
+                if (await GoToPath(newPath)) AddToPathBuffer(_pathBuffer2);
+            }
+            catch (Exception err)
+            {
+                Diagnostics2.ShowException(err);
+            }
         }
 
         /// <summary>

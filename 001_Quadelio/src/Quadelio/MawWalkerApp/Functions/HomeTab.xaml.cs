@@ -105,8 +105,8 @@ namespace Quadelio.MawWalkerApp.Functions
                 return;
             }
 
-            // The Connect button stays disabled while the lookup runs. CheckHomeOper turns it back
-            // on only when no device is found.
+            // The Connect button stays disabled while the lookup runs. It comes back on when no
+            // device is found or the lookup fails.
             ViewModel.BackupEndpointIsIdle = false;
             ipConn = ipConn.Trim();
             try
@@ -117,6 +117,7 @@ namespace Quadelio.MawWalkerApp.Functions
             {
                 statusLabel.Content = $"{Diagnostics2.GetResourceString(a.Resources._35)}{a.Resources._36}{exception.Message}";
                 ViewModel.IsWsaConnected = false;
+                ViewModel.BackupEndpointIsIdle = true;
             }
         }
 

@@ -44,8 +44,9 @@ namespace Quadelio.MawWalkerApp.Functions
             {
                 await LoadProcesses();
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                Diagnostics2.LogException(exception);
             }
         }
 
